@@ -14,7 +14,7 @@ public static class Scene0
     {
         GameObject go = new GameObject(name);
         go.tag = tag;
-        if (parent == null) go.SetActive(false); else go.transform.SetParent(parent.transform, false);
+        if (parent == null) go.SetActive(false); else go.transform.SetParent(parent.transform);
         go.transform.localPosition = new Vector3(x, y, 0f);
         go.AddComponent<SpriteRenderer>();
         if (radius > 0f) go.AddComponent<Collider2D>().radius = radius;

@@ -48,7 +48,11 @@ public class PlayGamesTests : SceneTest
         DataManager.Instance.farthestDistance = 42f;
         GPGSManager.Instance.SaveCloud();
         Assert.Equal(SaveAndLoad.Instance.GetSaveString(), CloudText());
-        Open((cloud, game) => Assert.StartsWith("Saved Game at ", game.Description));
+        Open((cloud, game) =>
+        {
+            Assert.StartsWith("Saved Game at ", game.Description);
+            Assert.NotEqual(TimeSpan.Zero, game.TotalTimePlayed);
+        });
         DataManager.Instance.farthestDistance = 43f;
         Engine.Run(27f);
         Assert.EndsWith(",42", CloudText());

@@ -191,18 +191,16 @@ namespace UnityEngine
         // Moves in the object's own rotated space.
         public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
-        public void SetParent(Transform newParent, bool worldPositionStays = true)
+        // Keeps the world position and rotation.
+        public void SetParent(Transform newParent)
         {
             Vector3 oldPosition = position;
             Quaternion oldRotation = rotation;
             parent?.children.Remove(this);
             parent = newParent;
             newParent?.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = oldPosition;
-                rotation = oldRotation;
-            }
+            position = oldPosition;
+            rotation = oldRotation;
         }
     }
 }
