@@ -315,8 +315,8 @@ public class Enemy : Edible
             {
                 ChangeMeat();
             } 
+            isAttacked = false;
         }
-        isAttacked = false;
     }
 
 

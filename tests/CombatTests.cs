@@ -67,6 +67,8 @@ public class CombatTests : SceneTest
         Assert.NotNull(GameObject.Find("Bleed(Clone)"));
         Assert.Equal(1, Count("sound: EnemyAttacked"));
         Assert.Equal(Color.red, enemy.body.GetComponent<SpriteRenderer>().color);
+        enemy.ExcuteDamagedAndKnockback(6f, player, false);
+        enemy.ExcuteDamagedAndKnockback(6f, player, false);
         Assert.Equal(1, enemy.hp);
         Assert.False(enemy.armor[0].activeSelf);
         Engine.Run(0.6f);
