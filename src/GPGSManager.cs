@@ -120,7 +120,7 @@ public class GPGSManager : MonoBehaviour {
 
                 SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
                 builder = builder
-                    .WithUpdatedPlayedTime(DateTime.Now.TimeOfDay)
+                    .WithUpdatedPlayedTime(TimeSpan.FromSeconds(DataManager.Instance.sumOfPlayTime))
                     .WithUpdatedDescription(("Saved Game at " + DateTime.Now));
 
                 SavedGameMetadataUpdate updatedMetadata = builder.Build();

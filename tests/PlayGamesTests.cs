@@ -51,7 +51,7 @@ public class PlayGamesTests : SceneTest
         Open((cloud, game) =>
         {
             Assert.StartsWith("Saved Game at ", game.Description);
-            Assert.NotEqual(TimeSpan.Zero, game.TotalTimePlayed);
+            Assert.Equal(TimeSpan.FromSeconds(DataManager.Instance.sumOfPlayTime), game.TotalTimePlayed);
         });
         DataManager.Instance.farthestDistance = 43f;
         Engine.Run(27f);
