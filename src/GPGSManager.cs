@@ -79,11 +79,10 @@ public class GPGSManager : MonoBehaviour {
         {
             if (Social.localUser.authenticated)
             {
-                // SavedGameOpened reads this flag to decide between commit and read, so a load
-                // started before the callback returns turns a pending save into a read.
-                isSaving = true;
+                // SavedGameOpened reads this flag to decide between commit and read; each callback
+                // sets it, so a pending save or load keeps its own mode.
                 ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("LabEscapeSave", DataSource.ReadCacheOrNetwork,
-                 ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpened);
+                 ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => { isSaving = true; SavedGameOpened(status, game); });
             }
             else
             {
@@ -98,8 +97,7 @@ public class GPGSManager : MonoBehaviour {
     {
         if (isLogin && Social.localUser.authenticated)
         {
-            isSaving = false;
-            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("LabEscapeSave", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpened);
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution("LabEscapeSave", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => { isSaving = false; SavedGameOpened(status, game); });
         }
         else
         {
