@@ -87,6 +87,7 @@ public class Hazard : MonoBehaviour {
                 while (gameManager.maxY > transform.position.y)
                 {
                     transform.Translate(Vector3.up * Time.deltaTime * upDownSpeed);
+                    ChangeSortLayerOrder();
                     yield return null;
                 }
             }
@@ -95,6 +96,7 @@ public class Hazard : MonoBehaviour {
                 while (gameManager.minY < transform.position.y)
                 {
                     transform.Translate(Vector3.down * Time.deltaTime * upDownSpeed);
+                    ChangeSortLayerOrder();
                     yield return null;
                 }
             }
