@@ -100,8 +100,7 @@ public class Enemy : Edible
     public void ChangeMeat()
     {
         // Spawns meatNumber pieces; zero gives no meat, but the enemy is still destroyed.
-        int amount = meatNumber;
-        GameObject[] meat = new GameObject[amount];
+        GameObject[] meat = new GameObject[meatNumber];
         if (smallMeat)
         {
             for (int i = 0; i < meat.Length; i++)
