@@ -117,7 +117,6 @@ public class Hazard : MonoBehaviour {
         if (coll.CompareTag("Player"))
         {
             // Also damages the player and is consumed on contact.
-            GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
             gameManager.TakeDamage(damage);
             Destroy(gameObject);
         }
